@@ -1,15 +1,12 @@
 using JALDERO.DAL;
 using JALDERO.DBModule;
 using ScriptNET;
-using ScriptNET.Lib;
 using ScriptNET.Runtime;
-using ScriptNET.Runtime.Functions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using JALDERO.Entity.DB;
-using ScriptNET.Compiler;
 namespace JALDERO.RuleEngine.Core
 {
     public class RoleScript : Script

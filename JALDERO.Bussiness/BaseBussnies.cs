@@ -1,0 +1,6 @@
+namespace JALDERO.Bussiness
+{
+    public class BaseBussnies
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace JALDERO.DBModule
+{
+    public class BaseEntity
+    {
+    }
+    public class DataTableBaseEntity : BaseEntity
+    {
+        public string TableName { get; set; }
+    }
+}

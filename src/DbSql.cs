@@ -1,0 +1,6 @@
+namespace JALDERO.DAL
+{
+    public class DbSql
+    {
+    }
+}
