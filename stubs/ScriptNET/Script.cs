@@ -18,7 +18,7 @@ namespace ScriptNET
             Context = context;
         }
 
-        public IScriptContext Context { get; set; }
+        public IScriptContext Context { get; }
 
         public static Script Compile(string code)
         {
