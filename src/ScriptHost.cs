@@ -109,8 +109,8 @@ namespace JALDERO.RuleEngine.Core
             //设置输入参数
             s.Context.SetItem("entity", (object)entity);
             // A new data context is created per call and passed to the script as "flentity". It is
-            // not disposed here.
-            JALDERO.Entity.DB.Solvevex_TestEntities context = new JALDERO.Entity.DB.Solvevex_TestEntities();
+            // disposed when the call returns.
+            using JALDERO.Entity.DB.Solvevex_TestEntities context = new JALDERO.Entity.DB.Solvevex_TestEntities();
             // The same record is exposed under both "entity" and "tmains", so scripts written
             // against either name work.
             s.Context.SetItem("tmains", (object)entity);
@@ -221,11 +221,10 @@ namespace JALDERO.RuleEngine.Core
         public static double? CalData(IList<DataTableBaseEntity> list, string script, string Field)
         {
             //当程序计算有if判断语句存在时，语句初始不加任何语句，程序会抛出未将对象引用到对象实例错误
-            if (!script.Contains("if"))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(script, @"\bif\b"))
             {
-                // Expressions without "if" are turned into a return statement. The test is a plain
-                // substring, so any script text containing "if", such as a name like "diff", is
-                // compiled unchanged.
+                // Expressions without the word "if" are turned into a return statement. A name that
+                // only contains it, such as "diff", does not count.
                 script = "return " + script;
             }
 
@@ -243,9 +242,9 @@ namespace JALDERO.RuleEngine.Core
             //执行
             object obj = s.Execute();
 
-            // Only a boxed double comes back as a value. Results of other numeric types, such as
-            // int or decimal, give null.
-            return obj as double?;
+            // A numeric result of any type, such as int or decimal, comes back as a double. Other
+            // results give null.
+            return obj is sbyte or byte or short or ushort or int or uint or long or ulong or float or double or decimal ? Convert.ToDouble(obj) : null;
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace JALDERO.RuleEngine.Tests
         }
 
         [Fact]
-        public void CalDataCompilesIfScriptsAsTheyAreAndReturnsOnlyDoubles()
+        public void CalDataCompilesIfScriptsAsTheyAreAndReturnsOnlyNumbers()
         {
             List<DataTableBaseEntity> list = new List<DataTableBaseEntity>
             {
@@ -112,7 +112,8 @@ namespace JALDERO.RuleEngine.Tests
             };
 
             Assert.Equal(1.5, RoleRuntimeHost.CalData(list, "if (fee.Amount > 3) { return 1.5; } else { return 0.5; }", "Amount"));
-            Assert.Null(RoleRuntimeHost.CalData(list, "2 + 3", "Amount"));
+            Assert.Equal(5.0, RoleRuntimeHost.CalData(list, "2 + 3", "Amount"));
+            Assert.Null(RoleRuntimeHost.CalData(list, "\"2\"", "Amount"));
             Assert.Equal(4.0, RoleRuntimeHost.CalData(list, "fee.Amount", "Amount"));
         }
 
