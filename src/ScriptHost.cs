@@ -51,7 +51,7 @@ namespace JALDERO.RuleEngine.Core
             RuntimeHost.AddType("dc", typeof(JALDERO.Common.Extend.DataCheck));
             // The business type is resolved by creating an instance by name and taking its type,
             // so each call constructs one instance.
-            RuntimeHost.AddType("bll", ((object)JALDERO.Common.Reflection.CreateInstance("JALDERO.Bussiness.BaseBussnies", "JALDERO.Bussiness")).GetType());
+            RuntimeHost.AddType("bll", JALDERO.Common.Reflection.CreateInstance("JALDERO.Bussiness.BaseBussnies", "JALDERO.Bussiness").GetType());
             RuntimeHost.AddType("dal", typeof(JALDERO.DAL.DbSql));
             Script s = Script.Compile(script);
             //设置输入参数
@@ -84,7 +84,7 @@ namespace JALDERO.RuleEngine.Core
             RuntimeHost.AddType("t_details", typeof(t_details));
             RuntimeHost.AddType("dtBaseEntity", typeof(DataTableBaseEntity));
             RuntimeHost.AddType("dc", typeof(JALDERO.Common.Extend.DataCheck));
-            RuntimeHost.AddType("bll", ((object)JALDERO.Common.Reflection.CreateInstance("JALDERO.Bussiness.BaseBussnies", "JALDERO.Bussiness")).GetType());
+            RuntimeHost.AddType("bll", JALDERO.Common.Reflection.CreateInstance("JALDERO.Bussiness.BaseBussnies", "JALDERO.Bussiness").GetType());
             RuntimeHost.AddType("dal", typeof(JALDERO.DAL.DbSql));
             RuntimeHost.AddType("string", typeof(string));
             RuntimeHost.AddType("ListString", typeof(List<string>));
@@ -200,7 +200,7 @@ namespace JALDERO.RuleEngine.Core
             }           
             RuntimeHost.AddType("baseEntity", typeof(BaseEntity));
             RuntimeHost.AddType("dc", typeof(JALDERO.Common.Extend.DataCheck));
-            RuntimeHost.AddType("bll", ((object)JALDERO.Common.Reflection.CreateInstance("JALDERO.Bussiness.BaseBussnies", "JALDERO.Bussiness")).GetType());
+            RuntimeHost.AddType("bll", JALDERO.Common.Reflection.CreateInstance("JALDERO.Bussiness.BaseBussnies", "JALDERO.Bussiness").GetType());
             RuntimeHost.AddType("dal", typeof(JALDERO.DAL.DbSql));
             Script s = Script.Compile(script);
             s.Context.SetItem("page", (object)page);
