@@ -172,8 +172,7 @@ namespace JALDERO.RuleEngine.Core
 
             //执行
             object obj = s.Execute();
-            string resultStr = obj.ToString();
-            return resultStr;
+            return obj.ToString();
         }
 
         /// <summary>
@@ -265,8 +264,7 @@ namespace JALDERO.RuleEngine.Core
                 // With one argument the text is compiled and run directly, with no types
                 // registered and no entity set.
                 Script s = Script.Compile(paras[0].ToString());
-                object obj = s.Execute();
-                return obj;
+                return s.Execute();
             }
             else if (paras.Length == 2)
             {
