@@ -15,8 +15,8 @@ namespace JALDERO.RuleEngine.Core
             : base()
         {
         }
-        public RoleScript(IScriptContext contenxt)
-            : base(contenxt)
+        public RoleScript(IScriptContext context)
+            : base(context)
         {
         }
     }
